@@ -59,11 +59,11 @@ namespace SecretText
             base.OnAppearing();
             var secretVM = ((SecretTextViewModel)Parent.BindingContext);
             // Restores the last recovered message when the view model carries one, mapping the
-            // fields back the same swapped way they were saved.
+            // fields back the way they were saved: the pasted text and its recovered message.
             if (!string.IsNullOrEmpty(secretVM.UnHiddenItem.SecretText))
             {
-                UnhideText.Text = secretVM.UnHiddenItem.PrivateText;
-                UnhiddenText.Text = secretVM.UnHiddenItem.SecretText;
+                UnhideText.Text = secretVM.UnHiddenItem.SecretText;
+                UnhiddenText.Text = secretVM.UnHiddenItem.PrivateText;
                 resultLayout.IsVisible = true;
                 UnhideButton.IsVisible = false;
             }

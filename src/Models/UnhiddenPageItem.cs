@@ -1,0 +1,14 @@
+using System;
+using SQLite;
+
+namespace SecretText.Models
+{
+    public class UnhiddenPageItem
+    {
+        [PrimaryKey, AutoIncrement]
+        public long ID { get; set; }
+        public string PrivateText { get; set; }
+        public string SecretText { get; set; }
+        public DateTime SaveDate { get; set; }
+    }
+}

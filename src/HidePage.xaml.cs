@@ -177,8 +177,8 @@ namespace SecretText
             var task = App.Database.GetHiddenPageItemsAsync();
             // The list is ordered by ID, so the first element is the oldest row. Deleting it
             // before inserting keeps the history at twenty items at most. Starred items are
-            // removed too, and updating an existing row still deletes one.
-            if (task.Result.Count() > 19)
+            // removed too; updating an existing row (ID set) deletes none.
+            if (task.Result.Count() > 19 && ((SecretTextViewModel)Parent.BindingContext).HiddenItem.ID == 0)
             {
                 await App.Database.DeleteHiddenPageItemAsync(task.Result[0]);
             }

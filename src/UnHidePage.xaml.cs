@@ -73,7 +73,7 @@ namespace SecretText
         {
             var shareMessage = new ShareMessage
             {
-                Text = UnhideText.Text,
+                Text = UnhiddenText.Text,
                 Title = "Share!"
             };
 

@@ -75,7 +75,7 @@ namespace SecretText.Tests
             var secret = Hide("Hello world", "x");
             Run("press Share", "tab Unhide", "type UnhideText " + secret, "press Unhide", "press Share");
             var shared = output.ToString().Split('\n').Where(line => line.StartsWith("Shared: "));
-            Assert.Equal(new[] { "Shared: Share! " + secret, "Shared: Share! " + secret }, shared);
+            Assert.Equal(new[] { "Shared: Share! " + secret, "Shared: Share! x" }, shared);
         }
 
         [Fact]
@@ -128,7 +128,7 @@ namespace SecretText.Tests
             var oldestHidden = App.Database.GetHiddenPageItemsAsync().Result[0].ID;
             var oldestUnhidden = App.Database.GetUnhiddenPageItemsAsync().Result[0].ID;
             var secret = Hide("Hello world", "x");
-            Run("tab Unhide", "type UnhideText " + secret, "press Unhide");
+            Run("press Star", "tab Unhide", "type UnhideText " + secret, "press Unhide");
 
             var hidden = App.Database.GetHiddenPageItemsAsync().Result;
             var unhidden = App.Database.GetUnhiddenPageItemsAsync().Result;

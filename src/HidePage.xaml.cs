@@ -43,26 +43,26 @@ namespace SecretText
         }
 
         /// <summary>
-        /// Generates hides the text in the original text using hidden characters.
+        /// Hides the hidden text in the original text using hidden characters.
         /// </summary>
         private string GenerateSecretText(string originalText, string hiddenText)
         {
             // Each UTF-8 byte becomes eight binary digits followed by a space. For example "A"
             // (byte 65) gives "01000001 ", so a multi-byte character yields several groups.
-            byte[] ba = Encoding.UTF8.GetBytes(hiddenText.ToCharArray());
-            StringBuilder hexadecimal = new StringBuilder();
-            foreach (byte b in ba)
+            byte[] bytes = Encoding.UTF8.GetBytes(hiddenText.ToCharArray());
+            StringBuilder binary = new StringBuilder();
+            foreach (byte b in bytes)
             {
-                    hexadecimal.Append(Convert.ToString((b), 2 ).PadLeft(8,'0'));
-                    hexadecimal.Append(" ");
+                    binary.Append(Convert.ToString(b, 2 ).PadLeft(8,'0'));
+                    binary.Append(" ");
             }
             
             // The invisible run is placed after the first space-separated word of the public text.
             // A public text without spaces still gets the run appended after a space.
-            string hiddenHexaText=StringUtility.ConvertBinaryToHidden(hexadecimal.ToString());
-            string[] substring = originalText.Split(' ');
+            string hiddenBinaryText=StringUtility.ConvertBinaryToHidden(binary.ToString());
+            string[] words = originalText.Split(' ');
 
-            return substring[0]+" "+hiddenHexaText+" "+string.Join(" ",substring.Skip(1));
+            return words[0]+" "+hiddenBinaryText+" "+string.Join(" ",words.Skip(1));
         }
 
         /// <summary>

@@ -25,18 +25,18 @@ namespace SecretText
             {
                 return;
             }
-            var new_str = StringUtility.ConvertHiddenToString(UnhideText.Text);
+            var hiddenMessage = StringUtility.ConvertHiddenToString(UnhideText.Text);
             // An empty result from decoding means no hidden characters were found. The alert is
             // shown and nothing is saved.
-            if(new_str == string.Empty)
+            if(hiddenMessage == string.Empty)
             {
                 await DisplayAlert("Alert", "No secret text found in the message! ", "OK");
                 return;
             }
-			UnhiddenText.Text = new_str;
+			UnhiddenText.Text = hiddenMessage;
             // The decoded message is stored as PrivateText and the pasted text as SecretText,
             // matching the parameter names' order here.
-            await SaveUnHiddenItemToDatabaseAsync(new_str,UnhideText.Text);
+            await SaveUnHiddenItemToDatabaseAsync(hiddenMessage,UnhideText.Text);
             resultLayout.IsVisible = true;
             UnhideButton.IsVisible = false;
         }

@@ -86,9 +86,9 @@ namespace SecretText
         {
             // The nullable flag treats null as not starred, so the first press sets it to true.
             // Saving writes the change to the same row because the item's ID is already set.
-            var favSecretText = ((SecretTextViewModel)Parent.BindingContext).HiddenItem;
+            var hiddenItem = ((SecretTextViewModel)Parent.BindingContext).HiddenItem;
 
-            ((SecretTextViewModel)Parent.BindingContext).HiddenItem.IsFavorite =!(((SecretTextViewModel)Parent.BindingContext).HiddenItem.IsFavorite ?? false);
+            hiddenItem.IsFavorite =!(hiddenItem.IsFavorite ?? false);
             await SaveHiddenItemToDatabaseAsync();
         }
 
@@ -100,7 +100,7 @@ namespace SecretText
             // A fresh item with ID 0 makes the next save insert a new row rather than overwrite
             // the earlier saved one. The typed texts are carried over.
             var secretVM = ((SecretTextViewModel)Parent.BindingContext);
-            ((SecretTextViewModel)Parent.BindingContext).HiddenItem = new HiddenPageItem
+            secretVM.HiddenItem = new HiddenPageItem
             {
                 ID = 0,
                 PublicText = secretVM.HiddenItem.PublicText,
@@ -119,7 +119,7 @@ namespace SecretText
             // Same reset as for the public entry: ID 0 forces a new row on the next save, and the
             // generated text is cleared.
             var secretVM = ((SecretTextViewModel)Parent.BindingContext);
-            ((SecretTextViewModel)Parent.BindingContext).HiddenItem = new HiddenPageItem
+            secretVM.HiddenItem = new HiddenPageItem
             {
                 ID = 0,
                 PublicText = secretVM.HiddenItem.PublicText,
@@ -136,7 +136,7 @@ namespace SecretText
         void Clear_OriginalText(object sender, System.EventArgs e)
         {
             var secretVM = ((SecretTextViewModel)Parent.BindingContext);
-            ((SecretTextViewModel)Parent.BindingContext).HiddenItem = new HiddenPageItem
+            secretVM.HiddenItem = new HiddenPageItem
             {
                 ID = 0,
                 PublicText = "",
@@ -149,7 +149,7 @@ namespace SecretText
         void Clear_HiddenText(object sender, System.EventArgs e)
         {
             var secretVM = ((SecretTextViewModel)Parent.BindingContext);
-            ((SecretTextViewModel)Parent.BindingContext).HiddenItem = new HiddenPageItem
+            secretVM.HiddenItem = new HiddenPageItem
             {
                 ID = 0,
                 PublicText = secretVM.HiddenItem.PublicText,

@@ -98,7 +98,7 @@ namespace SecretText
         {
             // Comparing with true excludes both false and null, so items that were never starred
             // are left out.
-            return database.Table<HiddenPageItem>().Where(h => h.IsFavorite == true).ToListAsync(); ;
+            return database.Table<HiddenPageItem>().Where(h => h.IsFavorite == true).ToListAsync();
         }
 
     }
